@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CFX_AutoRotate : MonoBehaviour {
+	
+	public Space space = Space.Self;
+	public Vector3 rotation;
+	
+	void Update () {
+        // rotation is in degrees per second, scaled by frame time.
+        transform.Rotate(  rotation * Time.deltaTime , space);
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ShowBannerAds : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Runs once, on this object's first enabled frame.
+        SingletonMonoBehaviour<AdsManager>.instance.ShowBanner(true);
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
