@@ -1,4 +1,3 @@
-using AppLog;
 using Firebase.Auth;
 using Firebase.Database;
 using System;

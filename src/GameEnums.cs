@@ -1,0 +1,92 @@
+public enum GameState
+{
+    Playing,
+    Win
+}
+
+public enum GameMode
+{
+}
+
+public enum SwipeMode
+{
+    FreeHighLight
+}
+
+/// <summary>
+/// Bit flags; a level's rule mask combines them and GameConfigs.HasRule tests them.
+/// </summary>
+[System.Flags]
+public enum LevelRules
+{
+    AllGreenWin = 1,
+    Gravity = 2,
+    WordFlip = 4,
+    ClearGreen = 8,
+    OrphanFlip = 16,
+    SelectExplode = 32
+}
+
+[System.Flags]
+public enum LevelOptions
+{
+    UseRainbowColors = 1
+}
+
+/// <summary>
+/// How a cell was last emptied or filled; an empty cell of the level data keeps IsNormal.
+/// </summary>
+public enum LetterStatus
+{
+    IsNormal,
+    IsRock,
+    IsClearByEat,
+    IsClearByUser,
+    IsFalledByEat,
+    IsFalledByUser
+}
+
+public enum MoveDirection
+{
+    Up,
+    Down,
+    Left,
+    Right
+}
+
+public enum SwipeAction
+{
+    SwipeLeft,
+    SwipeRight,
+    SwipeUp,
+    SwipeDown
+}
+
+/// <summary>
+/// BoosterManager keeps seven items, one for each value from 0 to 6, and indexes them by it.
+/// </summary>
+public enum BoosterType
+{
+    BoosterBomb,
+    BoosterCorrectOne,
+    BoosterSuperTeleport,
+    None
+}
+
+/// <summary>
+/// Indexes EffectManager.listPrefabEffects, which also holds the score text at 2 and the rocket
+/// trail at 4.
+/// </summary>
+public enum EffectType
+{
+    Eff_Hit,
+    Eff_BombExplode
+}
+
+/// <summary>
+/// Indexes UIManager.messageIcons.
+/// </summary>
+public enum MessageIcon
+{
+    Bomb
+}
