@@ -202,6 +202,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             }
         }
 
+        CheckFallLetters();
         CheckMatchingWords();
 
         ShowDebug();

@@ -38,6 +38,7 @@ public class FBAuth : SingletonMonoBehaviour<FBAuth>
 
     private void InitializeFirebase() {
         this.auth = Firebase.Auth.FirebaseAuth.DefaultInstance;
+        this.auth.StateChanged += this.AuthStateChanged;
     }
 
     /// <summary>

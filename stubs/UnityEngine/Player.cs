@@ -24,6 +24,8 @@ namespace UnityEngine
         static int building;
         static float fixedTime;
 
+        /// <summary>Requests to outside services still in flight.</summary>
+        public static int busy;
         /// <summary>Counts the runs of the game; Reset starts a new one.</summary>
         public static int run { get; private set; }
         /// <summary>Raised after Update each frame with its delta time (DOTween ticks on it).</summary>

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -139,6 +140,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation();
+            Interlocked.Increment(ref Player.busy);
             Task.Run(async () =>
             {
                 try
@@ -154,6 +156,7 @@ namespace UnityEngine.Networking
                 }
                 op.progress = 1f;
                 op.isDone = true;
+                Interlocked.Decrement(ref Player.busy);
             });
             return op;
         }
