@@ -14,17 +14,18 @@ public enum SwipeMode
 }
 
 /// <summary>
-/// Bit flags; a level's rule mask combines them and GameConfigs.HasRule tests them.
+/// Bit flags; a level's rule mask combines them and GameConfigs.HasRule tests them. The TEST level
+/// uses 15, the four lowest: its empty cells under letters stay empty, as it has no Gravity.
 /// </summary>
 [System.Flags]
 public enum LevelRules
 {
     AllGreenWin = 1,
-    Gravity = 2,
-    WordFlip = 4,
-    ClearGreen = 8,
-    OrphanFlip = 16,
-    SelectExplode = 32
+    WordFlip = 2,
+    ClearGreen = 4,
+    OrphanFlip = 8,
+    SelectExplode = 16,
+    Gravity = 32
 }
 
 [System.Flags]
