@@ -10,13 +10,13 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, OutQuad, OutSine, InExpo }
+    public enum Ease { OutQuad, OutSine, InExpo }
 
     public abstract class Tween
     {
         public TweenCallback onComplete;
         internal float delay, elapsed;
-        internal bool started, isSequence;
+        internal bool started;
         internal abstract float Duration { get; }
         internal abstract bool TargetAlive { get; }
         internal abstract bool Targets(object target);
@@ -63,7 +63,6 @@ namespace DG.Tweening
 
         float Eased(float t) => ease switch
         {
-            Ease.Linear => t,
             Ease.OutSine => (float)Math.Sin(t * Math.PI / 2),
             Ease.InExpo => t == 0 ? 0 : (float)Math.Pow(2, 10 * t - 10),
             _ => t * (2 - t),
@@ -123,7 +122,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static Sequence Sequence() => Add(new Sequence { isSequence = true });
+        public static Sequence Sequence() => Add(new Sequence());
 
         public static bool IsTweening(object targetOrId) => tweens.Any(t => t.Targets(targetOrId));
 
@@ -167,15 +166,9 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration) =>
             To(t, () => t.position, v => t.position = v, endValue, duration);
 
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration)
-        {
-            var tween = To(t, () => t.localPosition, v => t.localPosition = v, Vector3.zero, duration);
-            tween.endValue = new Vector3(endValue, 0, 0);
-            // Only X moves: the end keeps the other axes where they are when the tween starts.
-            tween.getter = () => t.localPosition;
-            tween.setter = v => t.localPosition = new Vector3(v.x, t.localPosition.y, t.localPosition.z);
-            return tween;
-        }
+        /// <summary>Only X moves; the other axes stay where they are.</summary>
+        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration) =>
+            To(t, () => t.localPosition, v => t.localPosition = new Vector3(v.x, t.localPosition.y, t.localPosition.z), new Vector3(endValue, 0, 0), duration);
 
         public static Tweener DOPunchScale(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {

@@ -136,7 +136,7 @@ namespace Firebase.Database
             {
                 JToken node = db.root;
                 foreach (var key in path) node = (node as JObject)?[key];
-                return Task.FromResult(new DataSnapshot(path.LastOrDefault(), node?.DeepClone()));
+                return Task.FromResult(new DataSnapshot(node?.DeepClone()));
             }
         }
 
@@ -169,16 +169,14 @@ namespace Firebase.Database
     {
         readonly JToken node;
 
-        internal DataSnapshot(string key, JToken node) { Key = key; this.node = node; }
-
-        public string Key { get; }
+        internal DataSnapshot(JToken node) { this.node = node; }
 
         /// <summary>As the SDK gives it: a dictionary for an object, a list, or a plain value.</summary>
         public object Value => ToValue(node);
 
         /// <summary>Children in key order, as the SDK lists them.</summary>
         public IEnumerable<DataSnapshot> Children =>
-            node is JObject o ? o.Properties().OrderBy(p => p.Name, StringComparer.Ordinal).Select(p => new DataSnapshot(p.Name, p.Value)) : Enumerable.Empty<DataSnapshot>();
+            node is JObject o ? o.Properties().OrderBy(p => p.Name, StringComparer.Ordinal).Select(p => new DataSnapshot(p.Value)) : Enumerable.Empty<DataSnapshot>();
 
         public string GetRawJsonValue() => node?.ToString(Formatting.None);
 

@@ -27,7 +27,7 @@ namespace UnityEngine
         public static int height => 1920;
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log, Exception }
 
     public static class Application
     {
@@ -105,8 +105,6 @@ namespace UnityEngine
     public class SpriteRenderer : Behaviour
     {
         public Color color = Color.white;
-        public Sprite sprite;
-
         public bool isVisible
         {
             get
@@ -163,9 +161,8 @@ namespace UnityEngine
     {
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public float gravityScale = 1f;
-        public Vector2 velocity;
-        public float angularVelocity;
-        Vector2 force;
+        Vector2 velocity, force;
+        float angularVelocity;
         float torque;
 
         public void AddTorque(float t) => torque += t;

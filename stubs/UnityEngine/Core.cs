@@ -111,7 +111,7 @@ namespace UnityEngine
             StartCoroutine((IEnumerator)Player.FindMessage(GetType(), methodName).Invoke(this, null));
     }
 
-    public class Transform : Component, IEnumerable<Transform>
+    public class Transform : Component
     {
         [SerializeField] Vector3 m_LocalPosition;
         [SerializeField] Quaternion m_LocalRotation = Quaternion.identity;
@@ -122,8 +122,6 @@ namespace UnityEngine
         public Transform parent => _parent;
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
-        public IEnumerator<Transform> GetEnumerator() => children.ToList().GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         internal IEnumerable<Transform> Descendants() => new[] { this }.Concat(children.ToList().SelectMany(c => c.Descendants()));
 
