@@ -64,7 +64,8 @@ public enum SwipeAction
 }
 
 /// <summary>
-/// BoosterManager keeps seven items, one for each value from 0 to 6, and indexes them by it.
+/// BoosterManager indexes its seven items (0 to 6) by this value, None included; the items past
+/// None are boosters with no type of their own yet.
 /// </summary>
 public enum BoosterType
 {

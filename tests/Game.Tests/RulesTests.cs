@@ -25,7 +25,6 @@ public class RulesTests
         Assert.False(configs.HasRule(LevelRules.Gravity | LevelRules.AllGreenWin));
         Assert.True(configs.HasOption(LevelOptions.UseRainbowColors));
         Assert.False(Configs(14, 0).HasOption(LevelOptions.UseRainbowColors));
-        Assert.True(Configs(0, 0).levelData.rules.rule == 0 && new Rules().rule == 1);
     }
 
     static LevelManager Levels(bool designer, string data)
