@@ -101,7 +101,7 @@ public static class Scenes
     {
         MainCamera();
         var canvas = Obj("HomeCanvas").transform;
-        Text("txtTitle", canvas, 540, 1700, "WORD PULSE");
+        Text("txtTitle", canvas, 540, 1700, "WORD PUZZLE");
         var email = Add<TMP_InputField>(Obj("inputEmail", canvas, 540, 1300));
         var password = Add<TMP_InputField>(Obj("inputPassword", canvas, 540, 1200));
         var auth = Add<FBAuth>(Obj("FBAuth"), a => { a.inputEmail = email; a.inputPassword = password; });
