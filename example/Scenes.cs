@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Firebase.Database;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

@@ -140,7 +140,7 @@ namespace Firebase.Database
             }
         }
 
-        public Task SetValueAsync(object value) => Set(value == null ? null : JToken.FromObject(value));
+        public Task SetValueAsync(object value) => Set(JToken.FromObject(value));
 
         public Task SetRawJsonValueAsync(string jsonValue)
         {
@@ -158,8 +158,7 @@ namespace Firebase.Database
                     if (!(parent[key] is JObject next)) parent[key] = next = new JObject();
                     parent = next;
                 }
-                if (value == null) parent.Remove(path.Last());
-                else parent[path.Last()] = value;
+                parent[path.Last()] = value;
             }
             return Task.CompletedTask;
         }

@@ -230,7 +230,7 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>The game's Resources folder: RESOURCES_PATH, else Resources beside the program.</summary>
-        public static string root = Environment.GetEnvironmentVariable("RESOURCES_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Resources");
+        static readonly string root = Environment.GetEnvironmentVariable("RESOURCES_PATH") ?? Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static Object Load(string path)
         {
