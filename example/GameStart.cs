@@ -140,8 +140,7 @@ public class GameStart
                 if (letter.txtValue.gameObject.activeInHierarchy) sb.Append(" value ").Append(letter.txtValue.text);
                 if (letter.animatorContainer.GetBool("isSelected")) sb.Append(" selected");
                 if (letter.isRock) sb.Append(" rock");
-                float angle = go.transform.rotation.eulerAngles.x;
-                if (Math.Abs(angle) > 0.5f && Math.Abs(angle - 360) > 0.5f) sb.Append(" turned");
+                if (go.GetComponent<LetterFlip>() is LetterFlip flip && flip.isFlipping) sb.Append(" turned");
                 sb.AppendLine();
             }
             else if (go.GetComponent<HintCount>() is HintCount count)

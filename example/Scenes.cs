@@ -147,11 +147,7 @@ public static class Scenes
         Add<GameConfigs>(fallbackConfigs, c => { c.letterSpace = 1f; c.lineSpace = 1f; c.boardSize = 0.8f; });
         var game = Add<GameManager>(Obj("GameManager"), g => g.gameConfigs = fallbackConfigs.GetComponent<GameConfigs>());
 
-        Add<LevelManager>(Obj("LevelManager"), l =>
-        {
-            l.txtAssetDict = Dictionary();
-            l.originLevelWords = new[] { "COMEON", "BABY", "LIGHT", "MY", "FIRE" };
-        });
+        Add<LevelManager>(Obj("LevelManager"), l => l.txtAssetDict = Dictionary());
 
         // HUD
         var txtLevel = Text("txtLevel", canvas, 200, 1850);

@@ -1197,6 +1197,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         SingletonMonoBehaviour<HintController>.instance.ClearHintCounts();
         if (result.Count > 0)
         {
+            SingletonMonoBehaviour<UIManager>.instance.ShowMessageChecking(false);
             SingletonMonoBehaviour<HintController>.instance.DisplayHintCounts(result);
         }
         else

@@ -58,8 +58,8 @@ public class HintController : SingletonMonoBehaviour<HintController>
 
             Letter[,] arrLetters = BoardManager.instance.arrLetters;
 
-            // The counter sits 0.4 units left of the first tile in the row.
-            hintCountObj.transform.position = arrLetters[i, 0].transform.position + new Vector3(-0.4f, 0, 0);
+            // The counter sits 0.4 units left of the row's first cell, which may hold no tile.
+            hintCountObj.transform.position = BoardManager.instance.objLetterContainer.transform.TransformPoint(BoardManager.instance.GetLetterPosition(i, 0)) + new Vector3(-0.4f, 0, 0);
             hintCountObj.GetComponent<HintCount>().quantity = hintQuantity;
             hintCountObj.GetComponent<HintCount>().wordLength = originWord.Length;
 

@@ -106,6 +106,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         arrLevelWords = levelData.data.Trim().Split('\n');
 
         arrLevelWords = arrLevelWords.Select(w => w.Trim().ToUpper()).ToArray();
+        originLevelWords = arrLevelWords.Select(w => w.Replace("-", string.Empty)).ToArray();
 
         listDefaultWords = new List<string>();
         // A row like "WORD-PLAY" gives two words; empty parts from a leading, trailing or double
@@ -136,6 +137,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         // toward gameRows.
         arrLevelWords = textAsset.text.Split('\n');
         arrLevelWords = arrLevelWords.Select(w => w.Trim().ToUpper()).ToArray();
+        originLevelWords = arrLevelWords.Select(w => w.Replace("-", string.Empty)).ToArray();
 
         SingletonMonoBehaviour<GameConfigs>.instance.gameRows = arrLevelWords.Length;
         // The column count comes from the first row only, so every row is expected to have that

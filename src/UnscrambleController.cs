@@ -55,8 +55,7 @@ public class UnscrambleController : MonoBehaviour
     /// </summary>
     private void CheckLetterRightPosition()
     {
-        // Compares against the fixed originLevelWords, not the loaded level, and expects at least
-        // gameRows entries.
+        // Compares against the loaded level's rows, which LevelManager keeps in originLevelWords.
         var levelWords = SingletonMonoBehaviour<LevelManager>.instance.originLevelWords;
         var letters = board.arrLetters;
 

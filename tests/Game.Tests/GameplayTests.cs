@@ -161,16 +161,15 @@ public class GameplayTests
     public void UnscrambleModeShowsCorrectOneAndMarksPlaces()
     {
         var play = new Play();
-        play.Do("click OnFakeSignIn", "wait 4", "click UpdateUnscrambleMode", "click SignOut", "wait 4");
-        play.Test();
+        play.Do("click OnFakeSignIn", "wait 4", "click UpdateUnscrambleMode", "click LevelItem 4", "wait 4");
         Assert.Contains("button BoosterItem_BoosterCorrectOne", play.Screen);
         Assert.DoesNotContain("BoosterItem_BoosterBomb", play.Screen);
-        Assert.Equal(Highlight, Colour(0, 0));
-        play.Do(Swipe(0, 0, "137", "0"), "wait 0.5");
-        Assert.Equal("#00FFFF", Colour(0, 1));
-        Assert.Equal(Highlight, Colour(0, 2));
-        play.Do("click BoosterItem_BoosterCorrectOne", "tap " + Play.At(0, 0), "wait 0.5");
-        Assert.Equal("COMEON", Play.Row(0));
+        Assert.All(new[] { 0, 1, 2 }, col => Assert.Equal(Highlight, Colour(0, col)));
+        play.Do(Swipe(0, 1, "-188", "0"), "wait 0.5");
+        Assert.Equal("GOD", Play.Row(0));
+        Assert.Equal(new[] { "#00FFFF", "#00FFFF", Highlight }, new[] { 0, 1, 2 }.Select(col => Colour(0, col)));
+        play.Do("click BoosterItem_BoosterCorrectOne", "tap " + Play.At(0, 1), "wait 0.5");
+        Assert.Equal("OGD", Play.Row(0));
     }
 
     [Fact]

@@ -32,14 +32,20 @@ public class PulseTests
         play.Do("click CheckPulsePlus");
         Assert.Contains("\"Please check pulse+ when there are at most 3 rows remain\"", play.Screen);
 
-        play = new Play().Level(2);
-        play.Do("click CheckPulsePlus", "wait 5");
-        var counters = play.Screen.Split('\n').Where(l => l.StartsWith("counter ")).Select(l => l.Split(' ')).ToList();
-        Assert.Equal(3, counters.Count);
-        play.Do("tap " + counters[0][2] + " " + counters[0][3]);
-        var words = play.Screen.Split('\n').Where(l => l.StartsWith("text HintWord(Clone)")).ToList();
-        Assert.Equal(int.Parse(counters[0][1]), words.Count);
-        Assert.Contains("text HintWord(Clone) \"SAX\" #FFFFFF", words);
+        // ABBY and RIFE leave COMEON, -LIGHT and --MY--, two of which start with an empty cell.
+        play.Do("swipe " + Play.At(1, 0) + " 137 0", "wait 1", "tap " + Play.At(4, 2), "tap " + Play.At(4, 4), "wait 1");
+        play.Do("click CheckPulsePlus", "wait 6");
+        string screen = play.Screen;
+        Assert.DoesNotContain("Checking pulse...", screen);
+        var counters = screen.Split('\n').Where(l => l.StartsWith("counter ")).Select(l => l.Split(' ')).ToList();
+        var cell = UnityEngine.Camera.main.WorldToScreenPoint(Play.Tile(0, 0).transform.position + new UnityEngine.Vector3(-0.4f, 0, 0));
+        string left = System.Math.Round(cell.x).ToString();
+        Assert.Equal(new[] { 0, 2, 3 }.Select(row => left + " " + Play.At(row, 3).Split(' ')[1]), counters.Select(c => c[2] + " " + c[3]));
+        play.Do("tap " + counters[1][2] + " " + counters[1][3]);
+        var words = play.Screen.Split('\n').Where(l => l.StartsWith("text HintWord(Clone)")).Select(l => l.Split('"')[1]).ToList();
+        Assert.Equal(int.Parse(counters[1][1]), words.Count);
+        Assert.All(words, w => Assert.Equal(5, w.Length));
+        Assert.Contains("MIGHT", words);
     }
 
     [Fact]
