@@ -56,8 +56,6 @@ public class HintController : SingletonMonoBehaviour<HintController>
             GameObject hintCountObj = Instantiate(prefabHintCount);
             hintCountObj.transform.SetParent(objHintContainer.transform, false);
 
-            Letter[,] arrLetters = BoardManager.instance.arrLetters;
-
             // The counter sits 0.4 units left of the row's first cell, which may hold no tile.
             hintCountObj.transform.position = BoardManager.instance.objLetterContainer.transform.TransformPoint(BoardManager.instance.GetLetterPosition(i, 0)) + new Vector3(-0.4f, 0, 0);
             hintCountObj.GetComponent<HintCount>().quantity = hintQuantity;

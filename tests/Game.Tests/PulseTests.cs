@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 /// <summary>Check pulse and check pulse+ against the solving server (JOBS 18, 19).</summary>
@@ -38,8 +40,8 @@ public class PulseTests
         string screen = play.Screen;
         Assert.DoesNotContain("Checking pulse...", screen);
         var counters = screen.Split('\n').Where(l => l.StartsWith("counter ")).Select(l => l.Split(' ')).ToList();
-        var cell = UnityEngine.Camera.main.WorldToScreenPoint(Play.Tile(0, 0).transform.position + new UnityEngine.Vector3(-0.4f, 0, 0));
-        string left = System.Math.Round(cell.x).ToString();
+        var cell = Camera.main.WorldToScreenPoint(Play.Tile(0, 0).transform.position + new Vector3(-0.4f, 0, 0));
+        string left = Math.Round(cell.x).ToString();
         Assert.Equal(new[] { 0, 2, 3 }.Select(row => left + " " + Play.At(row, 3).Split(' ')[1]), counters.Select(c => c[2] + " " + c[3]));
         play.Do("tap " + counters[1][2] + " " + counters[1][3]);
         var words = play.Screen.Split('\n').Where(l => l.StartsWith("text HintWord(Clone)")).Select(l => l.Split('"')[1]).ToList();
