@@ -242,7 +242,6 @@ public static class Scenes
             ui.objMessageOutOfCheck = Message(canvas, "MessageOutOfCheck", "Out of checks");
             ui.objMessageChecking = Text("MessageChecking", canvas, 540, 1100, "Checking pulse...", false).gameObject;
             var result = Obj("MessageResult", canvas, 540, 1100, false);
-            Add<MessageCloseOnTap>(result);
             Add<MessageResult>(result, r => r.txtMsg = Text("txtMsg", result.transform, 0, 0));
             ui.objMessageResult = result;
             ui.objCommitWordsContainer = Obj("CommitWords", canvas, 540, 700);

@@ -75,7 +75,7 @@ public class BackendManager : SingletonMonoBehaviour<BackendManager>
             Debug.Log("Start check pulse with " + remainingWords);
 
             // Request data to server
-            string url = solveServerURL + "/check-pulse" + "?levelName=" + levelName + "&words=" + remainingWords + "&defaultWords=" + strDefaultWords;
+            string url = solveServerURL + "/check-pulse" + "?levelName=" + UnityWebRequest.EscapeURL(levelName) + "&words=" + UnityWebRequest.EscapeURL(remainingWords) + "&defaultWords=" + UnityWebRequest.EscapeURL(strDefaultWords);
 
             Debug.Log("Url: " + url);
             using (UnityWebRequest webRequest = UnityWebRequest.Get(url))
@@ -147,7 +147,7 @@ public class BackendManager : SingletonMonoBehaviour<BackendManager>
             string strDefaultWords = String.Join("\n", defaultWords);
 
             // Request data to server
-            string url = solveServerURL + "/check-pulse-plus" + "?levelName=" + levelName + "&words=" + remainingWords + "&defaultWords=" + strDefaultWords;
+            string url = solveServerURL + "/check-pulse-plus" + "?levelName=" + UnityWebRequest.EscapeURL(levelName) + "&words=" + UnityWebRequest.EscapeURL(remainingWords) + "&defaultWords=" + UnityWebRequest.EscapeURL(strDefaultWords);
 
             Debug.Log("Start check pulse plus with " + remainingWords);
             Debug.Log("Url: " + url);

@@ -334,9 +334,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         bool hasLeftWord = false;
         bool hasRightWord = false;
 
-        // This uses col > 0 rather than >= 0, so column 0 is never scanned, and a run touching the
-        // left edge is not pushed.
-        for (int col = letterEffect.col - 1; col > 0; col--)
+        for (int col = letterEffect.col - 1; col >= 0; col--)
         {
             if (!isValidIndex(row, col))
             {
@@ -504,9 +502,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             }
         }
 
-        // OrderBy returns a new sequence that is discarded, so findWordLetter keeps its scan
-        // order: leftward first, then rightward.
-        findWordLetter.OrderBy(l => l.col);
+        findWordLetter = findWordLetter.OrderBy(l => l.col).ToList();
         SingletonMonoBehaviour<EffectManager>.instance.ShowScoreEffect(letter.transform, maxScore);
 
         for (int i = 0; i < findWordLetter.Count; i++)
@@ -580,7 +576,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             }
         }
 
-        findWordLetter.OrderBy(l => l.col);
+        findWordLetter = findWordLetter.OrderBy(l => l.col).ToList();
         SingletonMonoBehaviour<EffectManager>.instance.ShowScoreEffect(letter.transform, maxScore);
 
         for (int i = 0; i < findWordLetter.Count; i++)
@@ -626,14 +622,14 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         for (int c = 0; c < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; c++)
         {
             Letter lett = arrLetters[row, c];
-            if (lett != null && !lett.isRock)
+            if (lett != null)
             {
-                // Rock cells are nulled without any destroy effect. Removing a null or a rock from
-                // listLetters does nothing.
+                // Rocks fly off with the letters. Removing a null from either list does nothing.
                 lett.GetComponent<LetterEffectDestroy>().EffectDestroy(commitCol);
             }
             arrLetters[row, c] = null;
             listLetters.Remove(lett);
+            listRockLetters.Remove(lett);
         }
     }
 
@@ -644,8 +640,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     }
 
     /// <summary>
-    /// Moves every row above the cleared row down by one, and row 0 becomes empty. Rocks move in
-    /// the grid, but their row, col and position are not updated.
+    /// Moves every row above the cleared row down by one, and row 0 becomes empty.
     /// </summary>
     private void CheckCollapseLayout(int row)
     {
@@ -658,7 +653,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                     arrLetters[r, c] = arrLetters[r - 1, c];
                     Letter lett = arrLetters[r, c];
 
-                    if (lett != null && !lett.isRock)
+                    if (lett != null)
                     {
                         lett.SetRowCol(r, c);
                         lett.SetTargetPosition(GetLetterPosition(r, c), MoveDirection.Up, false);

@@ -181,10 +181,12 @@ public class BoosterTeleport : MonoBehaviour
             GameManager.instance.AddStep(1); 
         } else {
             // Runs after the swap, so it measures the path between the two new cells. These are
-            // the same cells as before, so the count does not change. If no path exists the added
-            // step is Int32.MaxValue.
+            // the same cells as before, so the count does not change. If no path exists no step
+            // is added.
             int steps = CalculateSteps(letter1, letter2);
-            GameManager.instance.AddStep(steps); 
+            if (steps != Int32.MaxValue) {
+                GameManager.instance.AddStep(steps); 
+            }
         }   
         
 

@@ -127,6 +127,10 @@ public class FBAuth : SingletonMonoBehaviour<FBAuth>
         // Stores the JSON text as a plain string value at users/{uid}, not as parsed JSON.
         saveLevelRef.SetValueAsync(json)
          .ContinueWith(dbTask => {
+             if (dbTask.IsFaulted) {
+                 Debug.Log("Can't save data");
+                 return;
+             }
              Debug.Log("saved data");
          });
 
@@ -231,6 +235,10 @@ public class FBAuth : SingletonMonoBehaviour<FBAuth>
           
           refRecentChild.SetRawJsonValueAsync(json)
            .ContinueWith(dbTask => {
+               if (dbTask.IsFaulted) {
+                   Debug.Log("Can't save data");
+                   return;
+               }
                Debug.Log("saved data");
            });
 

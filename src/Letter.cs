@@ -221,6 +221,7 @@ public class Letter : MonoBehaviour
         {
             txtLetter.color = Color.white;
             SetShade();
+            return;
         }
         else
         {

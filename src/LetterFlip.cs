@@ -48,8 +48,8 @@ public class LetterFlip : MonoBehaviour
         isFlipping = true;
         originalChar = letter;
         currentChar = letter;
-        // No wrap here, so starting on 'Z' shows '[' on the back face until SwitchNextLetter runs.
-        nextChar = (char)(currentChar + 1);
+        // After 'Z' the back face wraps to 'A'.
+        nextChar = currentChar >= 'Z' ? 'A' : (char)(currentChar + 1);
         ShowChars();
     }
 
@@ -140,8 +140,8 @@ public class LetterFlip : MonoBehaviour
         }
         else
         {
-            // Stops only when a turn completes at zero speed, so the tile always rests on a whole
-            // turn.
+            // Stops only when a turn completes at zero speed, and rests on the whole turn.
+            transform.rotation = Quaternion.identity;
             isFlipping = false;
         }
 
@@ -178,7 +178,7 @@ public class LetterFlip : MonoBehaviour
 
     private void SwitchNextLetter()
     {
-        nextChar = (char)(currentChar + 1);
+        nextChar = currentChar >= 'Z' ? 'A' : (char)(currentChar + 1);
         ShowChars();
     }
 

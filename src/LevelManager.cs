@@ -133,9 +133,8 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         // to exist.
         var textAsset = (TextAsset)Resources.Load("Levels/Easy/Level_" + level);
 
-        // No Trim before this Split, so a trailing newline adds an empty row that still counts
-        // toward gameRows.
-        arrLevelWords = textAsset.text.Split('\n');
+        // Trim comes before Split so a trailing newline does not make an empty last row.
+        arrLevelWords = textAsset.text.Trim().Split('\n');
         arrLevelWords = arrLevelWords.Select(w => w.Trim().ToUpper()).ToArray();
         originLevelWords = arrLevelWords.Select(w => w.Replace("-", string.Empty)).ToArray();
 

@@ -55,10 +55,9 @@ public class LoadingScene : SingletonMonoBehaviour<LoadingScene>
         {
             yield return null;
             // Unity stops progress at 0.9 while activation is held, so 0.9 means ready to
-            // activate.
-            if (asyncLoadSceneOperation.progress >= 0.9f)
+            // activate. The fade-out starts once, when activation is allowed.
+            if (asyncLoadSceneOperation.progress >= 0.9f && !asyncLoadSceneOperation.allowSceneActivation)
             {
-                // This runs again on every frame until isDone; each call starts another fade-out.
                 ShowLoading(false);
                 asyncLoadSceneOperation.allowSceneActivation = true;
             }

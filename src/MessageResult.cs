@@ -7,17 +7,20 @@ using UnityEngine.UI;
 /// <summary>
 /// Result popup that closes on tap.
 /// </summary>
-public class MessageResult : MonoBehaviour, IPointerUpHandler
+public class MessageResult : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     public TextMeshProUGUI txtMsg;
 
-    /// <summary>
-    /// This class handles no pointer-down, so pointer-up may not reach it unless a child handles
-    /// pointer-down.
-    /// </summary>
     public void OnPointerUp(PointerEventData eventData)
     {
         gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Left empty: Unity sends pointer-up only to objects that also handle pointer-down.
+    /// </summary>
+    public void OnPointerDown(PointerEventData eventData)
+    {
     }
 
     // Start is called before the first frame update

@@ -135,6 +135,9 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
 
+        /// <summary>Escapes a query value, so that reserved characters and newlines reach the server as sent.</summary>
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
+
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation();
@@ -143,8 +146,8 @@ namespace UnityEngine.Networking
             {
                 try
                 {
-                    // Like Unity, characters that a URL cannot hold, such as newlines, are escaped.
-                    var response = await client.GetAsync(Uri.EscapeUriString(url));
+                    // Like Unity, the URL goes through System.Uri, which escapes what a URL cannot hold.
+                    var response = await client.GetAsync(new Uri(url));
                     downloadHandler.text = await response.Content.ReadAsStringAsync();
                     result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
                 }
