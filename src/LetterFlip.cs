@@ -77,7 +77,8 @@ public class LetterFlip : MonoBehaviour
     public void StopFlip()
     {
         // flipSpeed eases down toward zero through MoveTowards, so the tile keeps spinning for a
-        // while after this call.
+        // while after this call. A flip whose delayed start is still pending never starts.
+        StopAllCoroutines();
         targetFlipSpeed = 0f;
         targetAngle = 0;
     }

@@ -109,6 +109,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Player.StartCoroutine(this, routine);
         public Coroutine StartCoroutine(string methodName) =>
             StartCoroutine((IEnumerator)Player.FindMessage(GetType(), methodName).Invoke(this, null));
+        public void StopAllCoroutines() => Player.StopCoroutines(this);
     }
 
     public class Transform : Component

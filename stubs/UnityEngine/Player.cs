@@ -203,6 +203,11 @@ namespace UnityEngine
             return co;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            foreach (var entry in coroutines.Where(e => e.owner == owner)) entry.co.done = true;
+        }
+
         static void Advance(Coroutine co)
         {
             co.waiting = null;

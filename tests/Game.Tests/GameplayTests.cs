@@ -133,6 +133,13 @@ public class GameplayTests
         play.Do("tap " + Play.At(4, 4), "wait 0.5");
         Assert.Equal("--RIFE", Play.Row(4));
         Assert.Contains("text txtStep \"2\"", play.Screen);
+
+        // Rocks over RIFE cut it off from C: the swap costs no step.
+        play.Do(Swipe(3, 2, "-60", "0"), "wait 0.5", Swipe(3, 3, "60", "0"), "wait 0.5");
+        Assert.Equal("--##--", Play.Row(3));
+        play.Do("tap " + Play.At(4, 2), "tap " + Play.At(0, 0), "wait 0.5");
+        Assert.Equal("--CIFE", Play.Row(4));
+        Assert.Contains("text txtStep \"2\"", play.Screen);
     }
 
     [Fact]
@@ -155,6 +162,14 @@ public class GameplayTests
         play.Do("click BoosterItem_BoosterSuperTeleport", "tap " + Play.At(1, 0), "tap " + Play.At(4, 3), "wait 0.5");
         Assert.Equal("--MC--", Play.Row(4));
         Assert.Contains("text txtStep \"3\"", play.Screen);
+
+        // A committed row's rock leaves with it; a rock above moves down with its row.
+        play = new Play().Test();
+        play.Do(Swipe(4, 2, "0", "-60"), "wait 0.5", Swipe(3, 2, "-60", "0"), "wait 0.5");
+        play.Do("click BoosterItem_BoosterBomb", "tap " + Play.At(4, 3), "wait 8");
+        Assert.Equal("--#Y--", Play.Row(4));
+        Assert.Equal(new[] { "tile # " + Play.At(4, 2) }, play.Screen.Split('\n').Where(l => l.EndsWith(" rock")).Select(l => l.Substring(0, l.LastIndexOf(" #"))));
+        Assert.Equal(Play.At(4, 3).Split(' ')[1], Play.At(4, 2).Split(' ')[1]);
     }
 
     [Fact]
@@ -179,6 +194,7 @@ public class GameplayTests
         play.Do("click NextLevel", "wait 0.5");
         Assert.Contains("text txtLevel \"LEVEL: 2\"", play.Screen);
         Assert.Equal("PLANET", Play.Row(0));
+        Assert.Equal(4, GameConfigs.instance.gameRows);
         play.Do("click PrevLevel", "click PrevLevel", "wait 0.5");
         Assert.Contains("text txtLevel \"LEVEL: 1\"", play.Screen);
         Assert.Equal("HOUSE", Play.Row(0));

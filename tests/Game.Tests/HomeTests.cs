@@ -83,5 +83,6 @@ public class HomeTests
         play.Do("wait 1.5");
         Assert.Equal(0f, overlay.alpha);
         Assert.DoesNotContain(Player.LiveObjects(), g => g.name == "Tutorial(Clone)");
+        Assert.False(play.Logged("NullReferenceException"));
     }
 }

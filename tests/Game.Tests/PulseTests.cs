@@ -48,6 +48,12 @@ public class PulseTests
         Assert.Equal(int.Parse(counters[1][1]), words.Count);
         Assert.All(words, w => Assert.Equal(5, w.Length));
         Assert.Contains("MIGHT", words);
+        Assert.DoesNotContain(" turned", play.Screen);
+
+        // The level name "Cat #1" reaches the server escaped, and the board's words with it.
+        play = new Play().Level(1);
+        play.Do("click CheckPulsePlus", "wait 6");
+        Assert.Contains("counter ", play.Screen);
     }
 
     [Fact]
