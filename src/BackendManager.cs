@@ -63,9 +63,9 @@ public class BackendManager : SingletonMonoBehaviour<BackendManager>
     /// </summary>
     IEnumerator CoCheckPulse(Action<PulseResult> callback)
     {
-        string levelName = SingletonMonoBehaviour<GameConfigs>.instance.levelData.levelName;
-        string[] remainWords = SingletonMonoBehaviour<BoardManager>.instance.GetAllRemainWords();
-        List<string> defaultWords = SingletonMonoBehaviour<LevelManager>.instance.listDefaultWords;
+        string levelName = GameConfigs.instance.levelData.levelName;
+        string[] remainWords = BoardManager.instance.GetAllRemainWords();
+        List<string> defaultWords = LevelManager.instance.listDefaultWords;
 
         if (remainWords.Length > 0)
         {
@@ -90,13 +90,13 @@ public class BackendManager : SingletonMonoBehaviour<BackendManager>
                         Debug.Log("Request has connection err");
                         // On connection or protocol failure the callback is never invoked; the
                         // user sees a message and the loading overlay is hidden instead.
-                        SingletonMonoBehaviour<UIManager>.instance.ShowMessage("CHECK PULSE", "Request has connection error!");
-                        SingletonMonoBehaviour<UIManager>.instance.ShowLoading(false);
+                        UIManager.instance.ShowMessage("CHECK PULSE", "Request has connection error!");
+                        UIManager.instance.ShowLoading(false);
                         break;
                     case UnityWebRequest.Result.ProtocolError:
                         Debug.Log("Request has protocol err");
-                        SingletonMonoBehaviour<UIManager>.instance.ShowMessage("CHECK PULSE", "Request has protocol error!");
-                        SingletonMonoBehaviour<UIManager>.instance.ShowLoading(false);
+                        UIManager.instance.ShowMessage("CHECK PULSE", "Request has protocol error!");
+                        UIManager.instance.ShowLoading(false);
                         break;
                     case UnityWebRequest.Result.Success:
                         {
@@ -137,9 +137,9 @@ public class BackendManager : SingletonMonoBehaviour<BackendManager>
     /// </summary>
     IEnumerator CoCheckPulsePlus(Action<Dictionary<int, List<string>>> callback)
     {
-        string levelName = SingletonMonoBehaviour<GameConfigs>.instance.levelData.levelName;
-        string[] remainWords = SingletonMonoBehaviour<BoardManager>.instance.GetAllRemainWords();
-        List<string> defaultWords = SingletonMonoBehaviour<LevelManager>.instance.listDefaultWords;
+        string levelName = GameConfigs.instance.levelData.levelName;
+        string[] remainWords = BoardManager.instance.GetAllRemainWords();
+        List<string> defaultWords = LevelManager.instance.listDefaultWords;
 
         if (remainWords.Length > 0)
         {

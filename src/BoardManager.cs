@@ -66,7 +66,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         var t = objBackground.transform;
         // The background art is sized for a 9x8 board, so it is scaled by cols/9 and rows/8. For
         // example, a 6x8 board scales X by 0.667 and leaves Y at 1.
-        t.localScale *= new Vector2(SingletonMonoBehaviour<GameConfigs>.instance.gameCols/9f, SingletonMonoBehaviour<GameConfigs>.instance.gameRows/8f);
+        t.localScale *= new Vector2(GameConfigs.instance.gameCols/9f, GameConfigs.instance.gameRows/8f);
     }
 
     public void Init()
@@ -74,14 +74,14 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         isGameReady = false;
         Reset();
 
-        if(SingletonMonoBehaviour<GameConfigs>.instance.isDebugging)
+        if(GameConfigs.instance.isDebugging)
         {
             txtDebug.gameObject.SetActive(true);
         }
 
         // This multiplies the current scale, so every call to Init grows or shrinks the board
         // again by boardSize.
-        transform.localScale *= SingletonMonoBehaviour<GameConfigs>.instance.boardSize;
+        transform.localScale *= GameConfigs.instance.boardSize;
 
         isGameReady = true;
     }
@@ -112,14 +112,14 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     /// </summary>
     private void CreateBoard()
     {
-        int gameRows = SingletonMonoBehaviour<GameConfigs>.instance.gameRows;
-        int gameCols = SingletonMonoBehaviour<GameConfigs>.instance.gameCols;
-        float lSpace = SingletonMonoBehaviour<GameConfigs>.instance.letterSpace;
-        float lineSpace = SingletonMonoBehaviour<GameConfigs>.instance.lineSpace;
+        int gameRows = GameConfigs.instance.gameRows;
+        int gameCols = GameConfigs.instance.gameCols;
+        float lSpace = GameConfigs.instance.letterSpace;
+        float lineSpace = GameConfigs.instance.lineSpace;
         arrLetters = new Letter[gameRows, gameCols];
         arrLetterStatus = new LetterStatus[gameRows, gameCols];
 
-        string[] arr = SingletonMonoBehaviour<LevelManager>.instance.arrLevelWords;
+        string[] arr = LevelManager.instance.arrLevelWords;
 
         // Centres the grid on the container. With letterSpace 1 and 5 columns, xStart is 2, so the
         // columns sit at x = -2 through 2.
@@ -143,7 +143,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                     var letter = Instantiate(prefabLetter);
                     letter.name = "Letter_" + c;
                     letter.transform.SetParent(objLetterContainer.transform, false);
-                    letter.transform.localScale *= SingletonMonoBehaviour<GameConfigs>.instance.letterSize;
+                    letter.transform.localScale *= GameConfigs.instance.letterSize;
                     letter.transform.localPosition = GetLetterPosition(row, col);
 
                     Letter lett = letter.GetComponent<Letter>();
@@ -160,7 +160,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                     var letter = Instantiate(prefabLetter);
                     letter.name = "Letter_rock";
                     letter.transform.SetParent(objLetterContainer.transform, false);
-                    letter.transform.localScale *= SingletonMonoBehaviour<GameConfigs>.instance.letterSize;
+                    letter.transform.localScale *= GameConfigs.instance.letterSize;
                     letter.transform.localPosition = GetLetterPosition(row, col);
 
                     Letter lett = letter.GetComponent<Letter>();
@@ -180,15 +180,15 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     public override void Update()
     {
         // Nothing runs until the game is in Playing state and the board has been built.
-        if (SingletonMonoBehaviour<GameManager>.instance.gameState != GameState.Playing) return;
+        if (GameManager.instance.gameState != GameState.Playing) return;
         if (!isGameReady) return;
 
         // Snaps every letter to its grid position each frame, so transform changes made elsewhere
         // are overwritten while this is on.
         if (isDynamicSize)
         {
-            int gameRows = SingletonMonoBehaviour<GameConfigs>.instance.gameRows;
-            int gameCols = SingletonMonoBehaviour<GameConfigs>.instance.gameCols;
+            int gameRows = GameConfigs.instance.gameRows;
+            int gameCols = GameConfigs.instance.gameCols;
 
             for (int row = 0; row < gameRows; row++)
             {
@@ -211,12 +211,12 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
 
     public void ShowDebug()
     {
-        if (SingletonMonoBehaviour<GameConfigs>.instance.isDebugging)
+        if (GameConfigs.instance.isDebugging)
         {
             string txt = "";
-            for (int i = 0; i < SingletonMonoBehaviour<GameConfigs>.instance.gameRows; i++)
+            for (int i = 0; i < GameConfigs.instance.gameRows; i++)
             {
-                for (int j = 0; j < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; j++)
+                for (int j = 0; j < GameConfigs.instance.gameCols; j++)
                 {
                     if (arrLetters[i, j] != null && !arrLetters[i, j].isRock)
                     {
@@ -239,7 +239,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     /// </summary>
     public Vector3 GetLetterPosition(int row, int col)
     {
-        return new Vector2(col * SingletonMonoBehaviour<GameConfigs>.instance.letterSpace, -row * SingletonMonoBehaviour<GameConfigs>.instance.lineSpace) + boardPositionOffset;
+        return new Vector2(col * GameConfigs.instance.letterSpace, -row * GameConfigs.instance.lineSpace) + boardPositionOffset;
     }
 
     /// <summary>
@@ -251,7 +251,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         Debug.Log("Rocket Explode!!");
         List<Letter> explodeList = new List<Letter>();
         explodeList.Add(letterEffect);
-        SingletonMonoBehaviour<EffectManager>.instance.ShowEffectAt(letterEffect.transform, EffectType.Eff_BombExplode);
+        EffectManager.instance.ShowEffectAt(letterEffect.transform, EffectType.Eff_BombExplode);
 
         int row = letterEffect.row;
         Letter firstLetter = letterEffect;
@@ -276,7 +276,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             }
         }
 
-        for (int col = letterEffect.col + 1; col < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; col++)
+        for (int col = letterEffect.col + 1; col < GameConfigs.instance.gameCols; col++)
         {
             if (!isValidIndex(row, col))
             {
@@ -298,12 +298,12 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         // A trail is drawn only toward a side that actually reached at least one rock.
         if (firstLetter != letterEffect)
         {
-            SingletonMonoBehaviour<EffectManager>.instance.ShowtRocketTrailEffect(letterEffect.transform.position, firstLetter.transform.position);
+            EffectManager.instance.ShowtRocketTrailEffect(letterEffect.transform.position, firstLetter.transform.position);
         }
 
         if (lastLetter != letterEffect)
         {
-            SingletonMonoBehaviour<EffectManager>.instance.ShowtRocketTrailEffect(letterEffect.transform.position, lastLetter.transform.position);
+            EffectManager.instance.ShowtRocketTrailEffect(letterEffect.transform.position, lastLetter.transform.position);
         }
 
         // Each exploded cell is marked IsClearByEat, so a letter falling into it later does not
@@ -324,7 +324,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     public void BombExplode(Letter letterEffect)
     {
         listRockLetters.Remove(letterEffect);
-        SingletonMonoBehaviour<EffectManager>.instance.ShowEffectAt(letterEffect.transform, EffectType.Eff_BombExplode);
+        EffectManager.instance.ShowEffectAt(letterEffect.transform, EffectType.Eff_BombExplode);
         arrLetters[letterEffect.row, letterEffect.col] = null;
         letterEffect.Destroy();
 
@@ -364,7 +364,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             lstLetterWordLeft.Add(lett);
         }
 
-        for (int col = letterEffect.col + 1; col < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; col++)
+        for (int col = letterEffect.col + 1; col < GameConfigs.instance.gameCols; col++)
         {
             if (!isValidIndex(row, col))
             {
@@ -469,7 +469,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
 
-                    maxScore +=SingletonMonoBehaviour<GameConfigs>.instance.letterScore + lett.Value * SingletonMonoBehaviour<GameConfigs>.instance.valueScoreFactor; ;
+                    maxScore +=GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
                 }
             }
             else
@@ -478,7 +478,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             }
         }
 
-        for (int i = letter.col; i < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; i++)
+        for (int i = letter.col; i < GameConfigs.instance.gameCols; i++)
         {
             Letter lett = GetLetter(letter.row, i);
             if (lett != null && lett.isHighlight)
@@ -493,7 +493,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
                     
-                    maxScore += SingletonMonoBehaviour<GameConfigs>.instance.letterScore + lett.Value * SingletonMonoBehaviour<GameConfigs>.instance.valueScoreFactor; ;
+                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
                 }
             }
             else
@@ -503,7 +503,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         }
 
         findWordLetter = findWordLetter.OrderBy(l => l.col).ToList();
-        SingletonMonoBehaviour<EffectManager>.instance.ShowScoreEffect(letter.transform, maxScore);
+        EffectManager.instance.ShowScoreEffect(letter.transform, maxScore);
 
         for (int i = 0; i < findWordLetter.Count; i++)
         {
@@ -511,8 +511,8 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             listLetters.Remove(lett);
             listRockLetters.Add(lett);
 
-            int score = SingletonMonoBehaviour<GameConfigs>.instance.letterScore + lett.Value * SingletonMonoBehaviour<GameConfigs>.instance.valueScoreFactor;
-            SingletonMonoBehaviour<GameManager>.instance.AddScore(score);
+            int score = GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor;
+            GameManager.instance.AddScore(score);
 
             lett.SetRock(true);
         }
@@ -543,7 +543,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
 
-                    maxScore += SingletonMonoBehaviour<GameConfigs>.instance.letterScore + lett.Value * SingletonMonoBehaviour<GameConfigs>.instance.valueScoreFactor; ;
+                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
                 }
             }
             else
@@ -552,7 +552,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
             }
         }
 
-        for (int i = letter.col; i < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; i++)
+        for (int i = letter.col; i < GameConfigs.instance.gameCols; i++)
         {
             Letter lett = GetLetter(letter.row, i);
             if (lett != null && lett.isHighlight)
@@ -567,7 +567,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
                     
-                    maxScore += SingletonMonoBehaviour<GameConfigs>.instance.letterScore + lett.Value * SingletonMonoBehaviour<GameConfigs>.instance.valueScoreFactor; ;
+                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
                 }
             }
             else
@@ -577,7 +577,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         }
 
         findWordLetter = findWordLetter.OrderBy(l => l.col).ToList();
-        SingletonMonoBehaviour<EffectManager>.instance.ShowScoreEffect(letter.transform, maxScore);
+        EffectManager.instance.ShowScoreEffect(letter.transform, maxScore);
 
         for (int i = 0; i < findWordLetter.Count; i++)
         {
@@ -601,7 +601,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         if (WordHasMeaning(wordSelected))
         {
             Debug.Log(wordSelected + " has meanning! Add to committed words!");
-            SingletonMonoBehaviour<UIManager>.instance.AddCommitWord(wordSelected);
+            UIManager.instance.AddCommitWord(wordSelected);
 
             // The row's grid cells are cleared immediately. The collapse waits 0.1s so the destroy
             // effect has started before the upper rows move down.
@@ -614,12 +614,12 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         }
 
         // Boosters are cleared whether or not the commit succeeds.
-        SingletonMonoBehaviour<BoosterManager>.instance.ClearBoosters();
+        BoosterManager.instance.ClearBoosters();
     }
 
     private void ClearRow(int row, int commitCol)
     {
-        for (int c = 0; c < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; c++)
+        for (int c = 0; c < GameConfigs.instance.gameCols; c++)
         {
             Letter lett = arrLetters[row, c];
             if (lett != null)
@@ -646,7 +646,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     {
         for (int r = row; r >= 0; r--)
         {
-            for (int c = 0; c < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; c++)
+            for (int c = 0; c < GameConfigs.instance.gameCols; c++)
             {
                 if (r > 0)
                 {
@@ -674,10 +674,10 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
 
     private IEnumerator CoCollectWord(Letter lett, int index, int bonusFactor = 1)
     {
-        SingletonMonoBehaviour<EffectManager>.instance.ShowEffectAt(lett.transform, EffectType.Eff_Hit);
+        EffectManager.instance.ShowEffectAt(lett.transform, EffectType.Eff_Hit);
 
         lett.SetCollect();
-        SingletonMonoBehaviour<EffectManager>.instance.CollectEffect(lett.transform, scoreTarget.transform, index * 0.1f);
+        EffectManager.instance.CollectEffect(lett.transform, scoreTarget.transform, index * 0.1f);
 
         lett.SetDestroy();
         // The grid cell stays occupied for 0.4s, so during the collect animation, word scans and
@@ -691,13 +691,13 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
 
     private IEnumerator CoDestroyLetter(Letter lett)
     {
-        SingletonMonoBehaviour<EffectManager>.instance.ShowEffectAt(lett.transform, EffectType.Eff_Hit);
+        EffectManager.instance.ShowEffectAt(lett.transform, EffectType.Eff_Hit);
 
         lett.SetDestroy();
         yield return new WaitForSeconds(0.1f);
         // Every letter destroyed this way costs score, and that includes each letter destroyed by
         // ExplodeAll.
-        SingletonMonoBehaviour<GameManager>.instance.DecreaseScore();
+        GameManager.instance.DecreaseScore();
         
         arrLetters[lett.row, lett.col] = null;
         arrLetterStatus[lett.row, lett.col] = LetterStatus.IsClearByUser;
@@ -721,8 +721,8 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
 
     public bool isValidIndex(int r, int c)
     {
-        int gameRows = SingletonMonoBehaviour<GameConfigs>.instance.gameRows;
-        int gameCols = SingletonMonoBehaviour<GameConfigs>.instance.gameCols;
+        int gameRows = GameConfigs.instance.gameRows;
+        int gameCols = GameConfigs.instance.gameCols;
 
         // check row index
         if (r < 0 || r >= gameRows)
@@ -809,7 +809,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         let2.isSwiping = true;
         let.isSwiping = true;
 
-        SingletonMonoBehaviour<GameManager>.instance.AddStep(1);
+        GameManager.instance.AddStep(1);
     }
 
     /// <summary>
@@ -887,7 +887,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     public void CheckFallLetters()
     {
         if (HasLetterPushing()) return;
-        if (!SingletonMonoBehaviour<GameConfigs>.instance.HasRule(LevelRules.Gravity)) return;
+        if (!GameConfigs.instance.HasRule(LevelRules.Gravity)) return;
 
         foreach (var letter in listLetters)
         {
@@ -971,7 +971,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     public string[] GetLineWords(int row)
     {
         string tmp = "";
-        for (int col = 0; col < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; col++)
+        for (int col = 0; col < GameConfigs.instance.gameCols; col++)
         {
             Letter letter = GetLetter(row, col);
             if (letter != null && !letter.isRock)
@@ -989,7 +989,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     public string[] GetAllWordsHasMeaning()
     {
         List<string> list = new List<string>();
-        for(int row = 0; row < SingletonMonoBehaviour<GameConfigs>.instance.gameRows; row++)
+        for(int row = 0; row < GameConfigs.instance.gameRows; row++)
         {
             string[] arr = GetLineWords(row);
             for(int j = 0; j < arr.Length; j++)
@@ -1006,7 +1006,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     public string[] GetAllRemainWords()
     {
         List<string> list = new List<string>();
-        for (int row = 0; row < SingletonMonoBehaviour<GameConfigs>.instance.gameRows; row++)
+        for (int row = 0; row < GameConfigs.instance.gameRows; row++)
         {
             string[] arr = GetLineWords(row);
             for (int j = 0; j < arr.Length; j++)
@@ -1027,9 +1027,9 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     /// </summary>
     public bool WordHasMeaning(string word)
     {
-        var arrDict = SingletonMonoBehaviour<LevelManager>.instance.arrSplitDict;
+        var arrDict = LevelManager.instance.arrSplitDict;
 
-        if (SingletonMonoBehaviour<LevelManager>.instance.listDefaultWords.Contains(word))
+        if (LevelManager.instance.listDefaultWords.Contains(word))
         {
             return false;
         }
@@ -1055,7 +1055,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         if (HasLetterFalling()) return;
         if (HasLetterSwiping()) return;
 
-        var arrDict = SingletonMonoBehaviour<LevelManager>.instance.arrSplitDict;
+        var arrDict = LevelManager.instance.arrSplitDict;
 
         List<Letter> letterMatchList = new List<Letter>();
 
@@ -1065,11 +1065,11 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         }
 
         // Kiem tra cac tu ngang
-        for (int r = 0; r < SingletonMonoBehaviour<GameConfigs>.instance.gameRows; r++)
+        for (int r = 0; r < GameConfigs.instance.gameRows; r++)
         {
             string tmpWord = "";
             // kiem tra tu trai sang phai
-            for (int c = 0; c <= SingletonMonoBehaviour<GameConfigs>.instance.gameCols; c++)
+            for (int c = 0; c <= GameConfigs.instance.gameCols; c++)
             {
                 Letter letter = GetLetter(r, c);
                 if (letter != null && !letter.isRock)
@@ -1082,7 +1082,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                     int length = letterMatchList.Count;
                     if (length > 0)
                     {
-                        if (!SingletonMonoBehaviour<LevelManager>.instance.listDefaultWords.Contains(tmpWord))
+                        if (!LevelManager.instance.listDefaultWords.Contains(tmpWord))
                         {
                             string tmpWordUpper = tmpWord.ToUpper();
                             if (arrDict[tmpWord.Length].Contains(tmpWordUpper))
@@ -1123,26 +1123,26 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     /// </summary>
     public void CheckWin()
     {
-        if (!SingletonMonoBehaviour<GameConfigs>.instance.HasRule(LevelRules.AllGreenWin)) return;
-        if (!SingletonMonoBehaviour<GameConfigs>.instance.isSwipeMode) return;
-        if (SingletonMonoBehaviour<GameConfigs>.instance.swipeMode != SwipeMode.FreeHighLight) return;
+        if (!GameConfigs.instance.HasRule(LevelRules.AllGreenWin)) return;
+        if (!GameConfigs.instance.isSwipeMode) return;
+        if (GameConfigs.instance.swipeMode != SwipeMode.FreeHighLight) return;
 
         if (CheckAllMatched())
         {
             Debug.Log("All matched!");
             
-            SingletonMonoBehaviour<GameManager>.instance.SetGameState(GameState.Win);
+            GameManager.instance.SetGameState(GameState.Win);
         }
     }
 
     public void CheckPulse()
     {
         boardLettersFlipEffect.StartLetterFlip();
-        SingletonMonoBehaviour<UIManager>.instance.ShowMessageChecking(true);
+        UIManager.instance.ShowMessageChecking(true);
 
         // The flip effect stops only inside the callback, so if the backend never calls back, the
         // effect keeps running.
-        SingletonMonoBehaviour<BackendManager>.instance.CheckPulse((result) =>
+        BackendManager.instance.CheckPulse((result) =>
         {
             boardLettersFlipEffect.StopLetterFlip();
             StartCoroutine(CoShowPulseResult(result));
@@ -1154,11 +1154,11 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         yield return new WaitForSeconds(delayShowCheckResult);
         if (result.isAlive)
         {
-            SingletonMonoBehaviour<UIManager>.instance.ShowMessageResult("You have pulse", new Color(1f, 0.243137255f, 0.423529412f, 1f));
+            UIManager.instance.ShowMessageResult("You have pulse", new Color(1f, 0.243137255f, 0.423529412f, 1f));
         }
         else
         {
-            SingletonMonoBehaviour<UIManager>.instance.ShowMessageResult("No pulse", Color.black);
+            UIManager.instance.ShowMessageResult("No pulse", Color.black);
         }
     }
 
@@ -1170,14 +1170,14 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
     {
         if(GetAllRemainWords().Length > 3)
         {
-            SingletonMonoBehaviour<UIManager>.instance.ShowMessageResult("Please check pulse+ when there are at most 3 rows remain", Color.black);
+            UIManager.instance.ShowMessageResult("Please check pulse+ when there are at most 3 rows remain", Color.black);
             return;
         }
 
-        SingletonMonoBehaviour<UIManager>.instance.ShowMessageChecking(true);
+        UIManager.instance.ShowMessageChecking(true);
         boardLettersFlipEffect.StartLetterFlip();
-        SingletonMonoBehaviour<HintController>.instance.ClearHintCounts();
-        SingletonMonoBehaviour<BackendManager>.instance.CheckPulsePlus((result) =>
+        HintController.instance.ClearHintCounts();
+        BackendManager.instance.CheckPulsePlus((result) =>
         {
             boardLettersFlipEffect.StopLetterFlip();
             StartCoroutine(CoShowPulsePlusResult(result));
@@ -1189,16 +1189,16 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
         yield return new WaitForSeconds(delayShowCheckResult);
         // Hint counts are cleared again here, because the display may have changed during the
         // result delay.
-        SingletonMonoBehaviour<HintController>.instance.ClearHintCounts();
+        HintController.instance.ClearHintCounts();
         if (result.Count > 0)
         {
-            SingletonMonoBehaviour<UIManager>.instance.ShowMessageChecking(false);
-            SingletonMonoBehaviour<HintController>.instance.DisplayHintCounts(result);
+            UIManager.instance.ShowMessageChecking(false);
+            HintController.instance.DisplayHintCounts(result);
         }
         else
         {
             Debug.Log("There are no hints!");
-            SingletonMonoBehaviour<UIManager>.instance.ShowMessageResult("Can not get pulse!", Color.black);
+            UIManager.instance.ShowMessageResult("Can not get pulse!", Color.black);
         }
     }
 }

@@ -59,7 +59,7 @@ public class FBAuth : SingletonMonoBehaviour<FBAuth>
 
             if (signedIn) {
                 Debug.Log("Signed in " + this.user.UserId);
-                SingletonMonoBehaviour<LoadingScene>.instance.LoadScene("Designer");
+                LoadingScene.instance.LoadScene("Designer");
             }
         }
     }
@@ -159,7 +159,7 @@ public class FBAuth : SingletonMonoBehaviour<FBAuth>
         GameConfigs.instance.gameCols = level.cols;
         Debug.Log("Set game row: " + GameConfigs.instance.gameRows.ToString());
 
-        SingletonMonoBehaviour<LoadingScene>.instance.LoadScene("Gameplay");
+        LoadingScene.instance.LoadScene("Gameplay");
     }
 
     public void OnFakeSignIn() {

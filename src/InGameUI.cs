@@ -15,16 +15,16 @@ class InGameUI : MonoBehaviour {
     // Start is called before the first frame update
     void Start() {
         // The back-to-levels button shows only in designer mode.
-        if (SingletonMonoBehaviour<GameConfigs>.instance.isDesingerMode)
+        if (GameConfigs.instance.isDesingerMode)
             btnBackToLevels.gameObject.SetActive(true);
         else
             btnBackToLevels.gameObject.SetActive(false);
 
-        var mode = SingletonMonoBehaviour<GameConfigs>.instance.isSwipeMode ? " Swipe" : " Select";
+        var mode = GameConfigs.instance.isSwipeMode ? " Swipe" : " Select";
         txtMode.text = "Mode: " + mode;
 
         // GameManager must exist before this Start; the listener is never removed.
-        SingletonMonoBehaviour<GameManager>.instance.OnGameStateChange.AddListener(() => {
+        GameManager.instance.OnGameStateChange.AddListener(() => {
             HandleOnGameStateChange();
         });
     }
@@ -34,7 +34,7 @@ class InGameUI : MonoBehaviour {
         Debug.Log("Handle ongame state change");
 
         // Any state other than Win hides the win text.
-        if(SingletonMonoBehaviour<GameManager>.instance.gameState == GameState.Win)
+        if(GameManager.instance.gameState == GameState.Win)
         {
             txtWin.gameObject.SetActive(true);
         } else

@@ -70,7 +70,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         // Saved configs load before the level so that the level number they set is the one used.
         LoadSavedConfigs();
 
-        if (SingletonMonoBehaviour<GameConfigs>.instance.isDesingerMode)
+        if (GameConfigs.instance.isDesingerMode)
             LoadDesignerLevel();
         else
             //Load level theo map
@@ -101,7 +101,7 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
 
     public void LoadDesignerLevel()
     {
-        var levelData = SingletonMonoBehaviour<GameConfigs>.instance.levelData;
+        var levelData = GameConfigs.instance.levelData;
         // Trim comes before Split so a trailing newline does not make an empty last row.
         arrLevelWords = levelData.data.Trim().Split('\n');
 
@@ -138,10 +138,10 @@ public class LevelManager : SingletonMonoBehaviour<LevelManager>
         arrLevelWords = arrLevelWords.Select(w => w.Trim().ToUpper()).ToArray();
         originLevelWords = arrLevelWords.Select(w => w.Replace("-", string.Empty)).ToArray();
 
-        SingletonMonoBehaviour<GameConfigs>.instance.gameRows = arrLevelWords.Length;
+        GameConfigs.instance.gameRows = arrLevelWords.Length;
         // The column count comes from the first row only, so every row is expected to have that
         // length.
-        SingletonMonoBehaviour<GameConfigs>.instance.gameCols = arrLevelWords[0].Length;
+        GameConfigs.instance.gameCols = arrLevelWords[0].Length;
 
         listDefaultWords = new List<string>();
         for (var i = 0; i < arrLevelWords.Length; i++)

@@ -8,7 +8,7 @@ public class ScaleBaseOnColumns : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        var playingCols = SingletonMonoBehaviour<GameConfigs>.instance.gameCols;
+        var playingCols = GameConfigs.instance.gameCols;
         var minCols = 5;
         var f = -0.1104f;
         // Linear in the column count: 7 columns adds 2 * -0.1104 = -0.2208 to each scale axis, and

@@ -6,7 +6,7 @@ public class ShowBannerAds : MonoBehaviour
     void Start()
     {
         // Runs once, on this object's first enabled frame.
-        SingletonMonoBehaviour<AdsManager>.instance.ShowBanner(true);
+        AdsManager.instance.ShowBanner(true);
     }
 
     // Update is called once per frame

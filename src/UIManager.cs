@@ -39,7 +39,7 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
     public override void Start()
     {
         // GameManager must exist when this Start runs; every value update redraws the whole HUD.
-        SingletonMonoBehaviour<GameManager>.instance.OnGameValueUpdated
+        GameManager.instance.OnGameValueUpdated
             .AddListener(HandleOnGameValueUpdated);
     }
 
@@ -87,10 +87,10 @@ public class UIManager : SingletonMonoBehaviour<UIManager>
 
     public void UpdateUI()
     {
-        txtStep.text = SingletonMonoBehaviour<GameManager>.instance.step.ToString();
-        txtScore.text = SingletonMonoBehaviour<GameManager>.instance.score.ToString();
+        txtStep.text = GameManager.instance.step.ToString();
+        txtScore.text = GameManager.instance.score.ToString();
         // The level label comes from LevelManager while step and score come from GameManager.
-        txtLevel.text = "LEVEL: " + SingletonMonoBehaviour<LevelManager>.instance.level;
+        txtLevel.text = "LEVEL: " + LevelManager.instance.level;
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ public class UnscrambleController : MonoBehaviour
     // Start is called before the first frame update
     private void Start()
     {
-        if(!SingletonMonoBehaviour<GameConfigs>.instance.isUnscrambleMode)
+        if(!GameConfigs.instance.isUnscrambleMode)
         {
             return;
         }
@@ -30,7 +30,7 @@ public class UnscrambleController : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
-        if (!SingletonMonoBehaviour<GameConfigs>.instance.isUnscrambleMode)
+        if (!GameConfigs.instance.isUnscrambleMode)
         {
             return;
         }
@@ -56,11 +56,11 @@ public class UnscrambleController : MonoBehaviour
     private void CheckLetterRightPosition()
     {
         // Compares against the loaded level's rows, which LevelManager keeps in originLevelWords.
-        var levelWords = SingletonMonoBehaviour<LevelManager>.instance.originLevelWords;
+        var levelWords = LevelManager.instance.originLevelWords;
         var letters = board.arrLetters;
 
         // Despite its name, lengthWord is the row index.
-        for (var lengthWord = 0; lengthWord < SingletonMonoBehaviour<GameConfigs>.instance.gameRows; lengthWord++)
+        for (var lengthWord = 0; lengthWord < GameConfigs.instance.gameRows; lengthWord++)
         {
             // letterIndex counts only non-rock tiles, so rocks do not shift the target position.
             var letterIndex = 0;
@@ -69,7 +69,7 @@ public class UnscrambleController : MonoBehaviour
             var currentLetters = new Dictionary<string, int>();
             var currentLettersIndexes = new Dictionary<string, List<int>>();
 
-            for (var i = 0; i < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; i++)
+            for (var i = 0; i < GameConfigs.instance.gameCols; i++)
             {
                 var letter = letters[lengthWord, i];
                 if (letter != null && !letter.isRock)

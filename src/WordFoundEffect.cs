@@ -29,7 +29,7 @@ public class WordFoundEffect : MonoBehaviour
 
         // Each tile starts 0.02 s after the previous one, e.g. the third playable tile at 0.06 s.
         var d = 0f;
-        for (var i = 0; i < SingletonMonoBehaviour<GameConfigs>.instance.gameCols; i++)
+        for (var i = 0; i < GameConfigs.instance.gameCols; i++)
         {
             var letter = letters[lineNumber, i];
             // Expects every cell in the row to be filled; rocks are skipped without adding delay.
