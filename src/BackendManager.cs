@@ -41,7 +41,6 @@ public class BackendManager : SingletonMonoBehaviour<BackendManager>
     // Start is called before the first frame update
     void Start()
     {
-        bool debug = isDebug;
     }
 
     // Update is called once per frame

@@ -469,7 +469,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
 
-                    maxScore +=GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
+                    maxScore +=GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor;
                 }
             }
             else
@@ -493,7 +493,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
                     
-                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
+                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor;
                 }
             }
             else
@@ -543,7 +543,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
 
-                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
+                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor;
                 }
             }
             else
@@ -567,7 +567,7 @@ public class BoardManager : SingletonMonoBehaviour<BoardManager>
                         maxRowOffSet = rowOffSetTmp;
                     }
                     
-                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor; ;
+                    maxScore += GameConfigs.instance.letterScore + lett.Value * GameConfigs.instance.valueScoreFactor;
                 }
             }
             else

@@ -11,8 +11,6 @@ public class BoosterMoveOneToCorrect : MonoBehaviour
 
     void Update() 
     {
-        var booster = BoosterManager.instance.currentBooster;
-        
     }
 
     /// <summary>

@@ -17,7 +17,6 @@ public class DesignLevelManager : SingletonMonoBehaviour<DesignLevelManager>
     public Toggle toggleUnscrambleMode;
     void Start()
     {
-        var user     = FirebaseAuth.DefaultInstance.CurrentUser;
         this.LoadLevels();
 
         GameConfigs.instance.isDesingerMode = true;
@@ -40,7 +39,6 @@ public class DesignLevelManager : SingletonMonoBehaviour<DesignLevelManager>
     /// </summary>
     public async void LoadLevels() 
     {
-        FirebaseUser user = FirebaseAuth.DefaultInstance.CurrentUser;
         DatabaseReference reference =  FirebaseDatabase.DefaultInstance.GetReference("levels/shared");
         reference.KeepSynced(true);
         
@@ -65,7 +63,6 @@ public class DesignLevelManager : SingletonMonoBehaviour<DesignLevelManager>
         {
             foreach (var child in dataSnapshot.Children)
             {
-                IDictionary dictRules = (IDictionary)child.Value;
                 // Each child's raw JSON must match the LevelData field names for JsonUtility to
                 // fill them.
                 var level = JsonUtility.FromJson<LevelData>(child.GetRawJsonValue());
@@ -160,7 +157,6 @@ public class DesignLevelManager : SingletonMonoBehaviour<DesignLevelManager>
     /// </summary>
     public void LoadLevel(LevelData level) 
     {
-        var name = level.levelName;
         GameConfigs.instance.levelData = level;
         GameConfigs.instance.gameRows = level.rows;
         GameConfigs.instance.gameCols = level.cols;

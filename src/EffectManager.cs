@@ -30,8 +30,6 @@ public class EffectManager : SingletonMonoBehaviour<EffectManager>
 
     public void CollectEffect(Transform objTrans, Transform targetTrans, float delayTime)
     {
-        _ = objTrans.GetComponent<Letter>().col;
-
         Sequence sequence = DOTween.Sequence();
         sequence
             .Append(objTrans

@@ -94,7 +94,7 @@ public class UnscrambleController : MonoBehaviour
                             var lastIndex = currentLettersIndexes[letter.character].Last();
                             letters[lengthWord, lastIndex].SetHighlight(false);
 
-                            currentLettersIndexes[letter.character].RemoveAt(currentLettersIndexes[letter.character].Count - 1); ;
+                            currentLettersIndexes[letter.character].RemoveAt(currentLettersIndexes[letter.character].Count - 1);
                         }
                     }
                     else
