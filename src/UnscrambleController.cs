@@ -59,19 +59,18 @@ public class UnscrambleController : MonoBehaviour
         var levelWords = LevelManager.instance.originLevelWords;
         var letters = board.arrLetters;
 
-        // Despite its name, lengthWord is the row index.
-        for (var lengthWord = 0; lengthWord < GameConfigs.instance.gameRows; lengthWord++)
+        for (var row = 0; row < GameConfigs.instance.gameRows; row++)
         {
             // letterIndex counts only non-rock tiles, so rocks do not shift the target position.
             var letterIndex = 0;
-            var levelWord = levelWords[lengthWord];
+            var levelWord = levelWords[row];
 
             var currentLetters = new Dictionary<string, int>();
             var currentLettersIndexes = new Dictionary<string, List<int>>();
 
             for (var i = 0; i < GameConfigs.instance.gameCols; i++)
             {
-                var letter = letters[lengthWord, i];
+                var letter = letters[row, i];
                 if (letter != null && !letter.isRock)
                 {
                     if (!currentLetters.ContainsKey(letter.character))
@@ -92,7 +91,7 @@ public class UnscrambleController : MonoBehaviour
                         if (currentLettersIndexes[letter.character].Count > 0)
                         {
                             var lastIndex = currentLettersIndexes[letter.character].Last();
-                            letters[lengthWord, lastIndex].SetHighlight(false);
+                            letters[row, lastIndex].SetHighlight(false);
 
                             currentLettersIndexes[letter.character].RemoveAt(currentLettersIndexes[letter.character].Count - 1);
                         }
