@@ -40,9 +40,9 @@ public class HintController : SingletonMonoBehaviour<HintController>
         {
             // The first word of row i is checked; rows already forming a valid word get no
             // counter.
-            string defaultWord = BoardManager.instance.GetLineWords(i)[0];
+            string lineWord = BoardManager.instance.GetLineWords(i)[0];
 
-            var hasMeaning = BoardManager.instance.WordHasMeaning(defaultWord);
+            var hasMeaning = BoardManager.instance.WordHasMeaning(lineWord);
             if (hasMeaning)
             {
                 continue;
